@@ -60,10 +60,9 @@ import_csv() {
     [ "$(db 'SELECT count(*) FROM ZL_MailReceive')" = 5 ]
 }
 template() {
-    seed && get "$U" > /dev/null && curl -s -b "$J" -D "$T/head" -o "$T/t.csv" -F __EVENTTARGET=LinkButton1 \
-        --form-string __VIEWSTATE="$(hidden __VIEWSTATE)" --form-string __EVENTVALIDATION="$(hidden __EVENTVALIDATION)" "$U" &&
-    grep -qi "attachment; filename=$(date +%Y%m%d)%e9%82%ae%e7%ae%b1" "$T/head" && [ "$(iconv -f GB2312 "$T/t.csv")" = '别名,邮箱,' ] &&
-    printf '赵六,zl@x.com,\n' | iconv -t GBK >> "$T/t.csv" && post "$U" -F btnImport=导入 -F "fileImps=@$T/t.csv" > /dev/null &&
+    seed && get "$U" > /dev/null && post "$U" -F __EVENTTARGET=LinkButton1 -D "$T/head" > /dev/null &&
+    grep -qi "attachment; filename=$(date +%Y%m%d)%e9%82%ae%e7%ae%b1" "$T/head" && [ "$(iconv -f GB2312 "$P")" = '别名,邮箱,' ] &&
+    cp "$P" "$T/t.csv" && printf '赵六,zl@x.com,\n' | iconv -t GBK >> "$T/t.csv" && get "$U" > /dev/null && post "$U" -F btnImport=导入 -F "fileImps=@$T/t.csv" > /dev/null &&
     has "alert('导入1封邮箱！0封" && [ "$(db "SELECT Type FROM ZL_MailReceive WHERE FromName = '赵六'")" = 2 ]
 }
 delete_one() {
