@@ -32,9 +32,11 @@ admin_gate() {
     [ "$(get "$U")" = "200 " ] && has a@x.com
 }
 list() {
-    seed && get "$U" > /dev/null && has '<td>Alice</td><td>a@x.com</td><td>默认分类</td>' &&
+    seed && db "INSERT INTO ZL_MailType VALUES (3, '<i>新</i>'); UPDATE ZL_MailReceive SET FromName = '<b>Carol</b>', Type = 3 WHERE ID = 3" &&
+    get "$U" > /dev/null && has '<td>Alice</td><td>a@x.com</td><td>默认分类</td>' && has '">&lt;i&gt;新&lt;/i&gt;</a>' &&
+    has '<td>&lt;b&gt;Carol&lt;/b&gt;</td><td>c@x.com</td><td>&lt;i&gt;新&lt;/i&gt;</td>' &&
     has '<td>Bob</td><td>b@x.com</td><td>导入邮箱</td>' && has '<td>Dan</td><td>d@x.com</td><td></td>' &&
-    has '<span id="Allnum">4</span>' && [ "$(grep -o '<a href="Mail.aspx?TypeName=' "$P" | wc -l)" = 2 ]
+    has '<span id="Allnum">4</span>' && [ "$(grep -o '<a href="Mail.aspx?TypeName=' "$P" | wc -l)" = 3 ]
 }
 filter_by_type() {
     seed && get "$U" > /dev/null && get "$(link 导入邮箱)" > /dev/null &&
@@ -62,7 +64,7 @@ import_csv() {
 template() {
     seed && get "$U" > /dev/null && post "$U" -F __EVENTTARGET=LinkButton1 -D "$T/head" > /dev/null &&
     grep -qi "attachment; filename=$(date +%Y%m%d)%e9%82%ae%e7%ae%b1" "$T/head" && [ "$(iconv -f GB2312 "$P")" = '别名,邮箱,' ] &&
-    cp "$P" "$T/t.csv" && printf '赵六,zl@x.com,\n' | iconv -t GBK >> "$T/t.csv" && get "$U" > /dev/null && post "$U" -F btnImport=导入 -F "fileImps=@$T/t.csv" > /dev/null &&
+    cp "$P" "$T/t.csv" && printf '赵六,zl@x.com\n' | iconv -t GBK >> "$T/t.csv" && get "$U" > /dev/null && post "$U" -F btnImport=导入 -F "fileImps=@$T/t.csv" > /dev/null &&
     has "alert('导入1封邮箱！0封" && [ "$(db "SELECT Type FROM ZL_MailReceive WHERE FromName = '赵六'")" = 2 ]
 }
 delete_one() {

@@ -58,7 +58,7 @@ public class manage_Mail : CustomerPageAction
                 {
                     if (!string.IsNullOrEmpty(dt.Rows[i]["TypeName"].ToString()))
                     {
-                        UName = UName + "<a href=\"Mail.aspx?TypeName=" + Server.UrlEncode(dt.Rows[i]["TypeName"].ToString()) + "\">" + dt.Rows[i]["TypeName"].ToString() + "</a>" + " | ";
+                        UName = UName + "<a href=\"Mail.aspx?TypeName=" + Server.UrlEncode(dt.Rows[i]["TypeName"].ToString()) + "\">" + Server.HtmlEncode(dt.Rows[i]["TypeName"].ToString()) + "</a>" + " | ";
                     }
                 }
                 lblLabel.Text = UName;
@@ -287,7 +287,7 @@ public class manage_Mail : CustomerPageAction
                 else
                 {
                     DataRow dr = dt.NewRow();
-                    for (int j = 0; j < tableColumn; ++j)
+                    for (int j = 0; j < tableColumn && j < aryline.Length; ++j)
                     {
                         dr[j] = aryline[j];
                     }

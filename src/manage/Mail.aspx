@@ -20,7 +20,7 @@ function dialogOpen() { var p = document.getElementById("progress"); if (p) p.sc
 <tr><th>选择</th><th>别名</th><th>邮箱</th><th>分类</th><th>操作</th></tr>
 <asp:Repeater ID="Repeater1" runat="server" OnItemCommand="Lnk_Click">
 <ItemTemplate>
-<tr><td><input type="checkbox" name="Item" value="<%# Eval("ID") %>" /></td><td><%# Eval("FromName") %></td><td><%# Eval("ReEmail") %></td><td><%# Eval("TypeName") %></td>
+<tr><td><input type="checkbox" name="Item" value="<%# Eval("ID") %>" /></td><td><%# Server.HtmlEncode(Eval("FromName").ToString()) %></td><td><%# Eval("ReEmail") %></td><td><%# Server.HtmlEncode(Eval("TypeName").ToString()) %></td>
 <td><asp:LinkButton ID="lnkDelete" runat="server" CommandName="DeleteAdmin" CommandArgument='<%# Eval("ID") %>' OnClientClick="return confirm('确定删除此邮箱？');">删除</asp:LinkButton></td></tr>
 </ItemTemplate>
 </asp:Repeater>
