@@ -51,17 +51,17 @@ public class manage_Mail : CustomerPageAction
         if (!IsPostBack)
         {
             DataTable dt = bmt.Sel();//邮箱分类
-            string UName = "";
+            string typeLinks = "";
             if (dt != null && dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     if (!string.IsNullOrEmpty(dt.Rows[i]["TypeName"].ToString()))
                     {
-                        UName = UName + "<a href=\"Mail.aspx?TypeName=" + Server.UrlEncode(dt.Rows[i]["TypeName"].ToString()) + "\">" + Server.HtmlEncode(dt.Rows[i]["TypeName"].ToString()) + "</a>" + " | ";
+                        typeLinks = typeLinks + "<a href=\"Mail.aspx?TypeName=" + Server.UrlEncode(dt.Rows[i]["TypeName"].ToString()) + "\">" + Server.HtmlEncode(dt.Rows[i]["TypeName"].ToString()) + "</a>" + " | ";
                     }
                 }
-                lblLabel.Text = UName;
+                lblLabel.Text = typeLinks;
             }
             bind();//邮箱数据
             bindtype();
@@ -70,10 +70,10 @@ public class manage_Mail : CustomerPageAction
 
     protected void bind()
     {
-        string sss = string.IsNullOrEmpty(Request.QueryString["TypeName"]) ? "" : Request.QueryString["TypeName"].ToString();
-        if (!string.IsNullOrEmpty(sss))
+        string typeName = string.IsNullOrEmpty(Request.QueryString["TypeName"]) ? "" : Request.QueryString["TypeName"].ToString();
+        if (!string.IsNullOrEmpty(typeName))
         {
-            dt = bmr.SelType(sss);
+            dt = bmr.SelType(typeName);
             Bind(dt);
         }
         else
@@ -172,12 +172,12 @@ public class manage_Mail : CustomerPageAction
             Nextpage.Enabled = true;
         }
 
-        string sss = Server.UrlEncode(string.IsNullOrEmpty(Request.QueryString["TypeName"]) ? "" : Request.QueryString["TypeName"]);
+        string typeName = Server.UrlEncode(string.IsNullOrEmpty(Request.QueryString["TypeName"]) ? "" : Request.QueryString["TypeName"]);
         string typeParam = Server.UrlEncode(Request["type"] ?? "");
-        Toppage.Text = "<a href=?Currentpage=0&TypeName=" + sss + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">首页</a>";
+        Toppage.Text = "<a href=?Currentpage=0&TypeName=" + typeName + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">首页</a>";
         if (Nextpage.Enabled)
         {
-            Nextpage.Text = "<a href=?Currentpage=" + UpPage.ToString() + "&TypeName=" + sss + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">上一页</a>";
+            Nextpage.Text = "<a href=?Currentpage=" + UpPage.ToString() + "&TypeName=" + typeName + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">上一页</a>";
         }
         else
         {
@@ -186,14 +186,14 @@ public class manage_Mail : CustomerPageAction
 
         if (Downpage.Enabled)
         {
-            Downpage.Text = "<a href=?Currentpage=" + DownPage.ToString() + "&TypeName=" + sss + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">下一页</a>";
+            Downpage.Text = "<a href=?Currentpage=" + DownPage.ToString() + "&TypeName=" + typeName + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">下一页</a>";
         }
         else
         {
             Downpage.Text = "下一页";
         }
 
-        Endpage.Text = "<a href=?Currentpage=" + lastpage.ToString() + "&TypeName=" + sss + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">尾页</a>";
+        Endpage.Text = "<a href=?Currentpage=" + lastpage.ToString() + "&TypeName=" + typeName + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">尾页</a>";
         Nowpage.Text = currentpage.ToString();
         PageSize.Text = pagecount.ToString();
         txtPage.Text = objdata.PageSize.ToString();
@@ -269,13 +269,13 @@ public class manage_Mail : CustomerPageAction
             string line = "";
             string[] aryline;
             int tableColumn = 0;
-            bool flag = true;
+            bool firstLine = true;
             while ((line = sr.ReadLine()) != null)
             {
                 aryline = line.Split(',');
-                if (flag)
+                if (firstLine)
                 {
-                    flag = false;
+                    firstLine = false;
                     tableColumn = aryline.Length;
                     //创建列
                     for (int i = 0; i < tableColumn; ++i)
@@ -312,13 +312,13 @@ public class manage_Mail : CustomerPageAction
         }
 
         int successnum = 0;
-        int faulenum = 0;
+        int failnum = 0;
 
         int count = dt.Rows.Count;
         for (int i = 0; i < count; i++)
         {
-            double tempint = (i + 1);
-            int RealPercentage = System.Convert.ToInt32((tempint / count) * 100);
+            double rowNum = (i + 1);
+            int RealPercentage = System.Convert.ToInt32((rowNum / count) * 100);
             setProgress(RealPercentage);
 
             M_MailReceive mmr = new M_MailReceive();
@@ -335,13 +335,13 @@ public class manage_Mail : CustomerPageAction
             }
             else
             {
-                faulenum++;
+                failnum++;
             }
         }
 
         finishProgress();
 
-        Response.Write("<script>alert('导入" + successnum + "封邮箱！" + faulenum + "封邮箱重复或不符合邮箱地址规则！！');location.href='Mail.aspx';</script>");
+        Response.Write("<script>alert('导入" + successnum + "封邮箱！" + failnum + "封邮箱重复或不符合邮箱地址规则！！');location.href='Mail.aspx';</script>");
     }
 
     /// <summary>
@@ -381,11 +381,11 @@ public class manage_Mail : CustomerPageAction
 
     private void Educe()
     {
-        string htmlStr = "别名,";
-        htmlStr += "邮箱,";
+        string header = "别名,";
+        header += "邮箱,";
         string tableName = DateTime.Now.ToString("yyyyMMdd") + "邮箱列表导入模板";
         StringWriter stringWriter = new StringWriter();
-        stringWriter.WriteLine(htmlStr);
+        stringWriter.WriteLine(header);
         Response.AddHeader("Content-Disposition", "attachment; filename=" + Server.UrlEncode(tableName) + ".csv");
         Response.ContentEncoding = Encoding.GetEncoding("GB2312");
         Response.Write(stringWriter.ToString());
@@ -400,15 +400,15 @@ public class manage_Mail : CustomerPageAction
         }
 
         string IDlist = Request.Form["Item"].ToString();
-        string[] StrIds = IDlist.Split(',');
+        string[] ids = IDlist.Split(',');
 
         try
         {
-            if (StrIds.Length > 0)
+            if (ids.Length > 0)
             {
-                foreach (string tagIds in StrIds)
+                foreach (string id in ids)
                 {
-                    bmr.Del(DataConverter.CLng(tagIds));
+                    bmr.Del(DataConverter.CLng(id));
                 }
             }
         }
