@@ -70,7 +70,7 @@ public class manage_Mail : CustomerPageAction
 
     protected void bind()
     {
-        string typeName = string.IsNullOrEmpty(Request.QueryString["TypeName"]) ? "" : Request.QueryString["TypeName"].ToString();
+        string typeName = string.IsNullOrEmpty(Request.QueryString["TypeName"]) ? "" : Request.QueryString["TypeName"];
         if (!string.IsNullOrEmpty(typeName))
         {
             dt = bmr.SelType(typeName);
@@ -103,27 +103,23 @@ public class manage_Mail : CustomerPageAction
 
     protected void Bind(DataTable dt)//绑定数据和列表
     {
-        int currentpage;
-        int CurrentPage = 0;
+        int currentpage = 0;
         if (Request.Form["DropDownList1"] != null)
         {
-            CurrentPage = Convert.ToInt32(Request.Form["DropDownList1"]);
+            currentpage = Convert.ToInt32(Request.Form["DropDownList1"]);
         }
         else
         {
-            CurrentPage = Convert.ToInt32(Request.QueryString["CurrentPage"]);
+            currentpage = Convert.ToInt32(Request.QueryString["CurrentPage"]);
         }
 
-        currentpage = CurrentPage;
         if (currentpage <= 0)
         {
             currentpage = 1;
         }
 
-        DataTable pdt = new DataTable();
-        pdt = dt;
         PagedDataSource objdata = new PagedDataSource();
-        objdata.DataSource = pdt.DefaultView;
+        objdata.DataSource = dt.DefaultView;
         objdata.AllowPaging = true;
         objdata.PageSize = 20;
 
@@ -138,7 +134,7 @@ public class manage_Mail : CustomerPageAction
         }
 
         objdata.CurrentPageIndex = currentpage - 1;
-        if (pdt != null && objdata.PageSize >= pdt.Rows.Count)
+        if (dt != null && objdata.PageSize >= dt.Rows.Count)
         {
             objdata.CurrentPageIndex = 0; currentpage = 1;
         }
@@ -146,12 +142,11 @@ public class manage_Mail : CustomerPageAction
         Repeater1.DataSource = objdata;
         Repeater1.DataBind();
 
-        Allnum.Text = pdt.Rows.Count.ToString();
+        Allnum.Text = dt.Rows.Count.ToString();
 
         int pagecount = objdata.PageCount;
         int UpPage = currentpage - 1;
         int DownPage = currentpage + 1;
-        int lastpage = pagecount;
         if (pagecount <= currentpage)
         {
             DownPage = pagecount;
@@ -193,7 +188,7 @@ public class manage_Mail : CustomerPageAction
             Downpage.Text = "下一页";
         }
 
-        Endpage.Text = "<a href=?Currentpage=" + lastpage.ToString() + "&TypeName=" + typeName + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">尾页</a>";
+        Endpage.Text = "<a href=?Currentpage=" + pagecount.ToString() + "&TypeName=" + typeName + "&txtPage=" + objdata.PageSize + "&type=" + typeParam + ">尾页</a>";
         Nowpage.Text = currentpage.ToString();
         PageSize.Text = pagecount.ToString();
         txtPage.Text = objdata.PageSize.ToString();
@@ -317,8 +312,8 @@ public class manage_Mail : CustomerPageAction
         int count = dt.Rows.Count;
         for (int i = 0; i < count; i++)
         {
-            double rowNum = (i + 1);
-            int RealPercentage = System.Convert.ToInt32((rowNum / count) * 100);
+            double rowNum = i + 1;
+            int RealPercentage = Convert.ToInt32((rowNum / count) * 100);
             setProgress(RealPercentage);
 
             M_MailReceive mmr = new M_MailReceive();
@@ -361,8 +356,7 @@ public class manage_Mail : CustomerPageAction
     protected bool Filtered(string mail)
     {
         //功能是过滤重复的邮箱的
-        DataTable dtt = new DataTable();
-        dtt = bmr.Sel();
+        DataTable dtt = bmr.Sel();
         for (int u = 0; u < dtt.Rows.Count; u++)
         {
             if (dtt.Rows[u]["ReEmail"].ToString().Equals(mail))
@@ -399,7 +393,7 @@ public class manage_Mail : CustomerPageAction
             return;
         }
 
-        string IDlist = Request.Form["Item"].ToString();
+        string IDlist = Request.Form["Item"];
         string[] ids = IDlist.Split(',');
 
         try
